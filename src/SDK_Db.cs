@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace QQRobot.SDK
+{
+    public class SDK_Db
+    {
+        [NonSerialized()]
+        private ClientSdk sdk;
+        [NonSerialized()]
+        private Z_Db db = new Z_Db();
+        private Dictionary<string, object> Objects = new Dictionary<string, object>();
+
+        public SDK_Db(ClientSdk s)
+        {
+            this.sdk = s;
+        }
+
+        private string Path
+        {
+            get
+            {
+                string startupPath = Application.StartupPath;
+                string pattern = "\\QQ\\{0}\\Plugins\\Config\\{1}.{2}.{3}.Config";
+                object[] args = new object[4];
+                args[0] = this.sdk[QQRobotValue.QQNumber];
+                args[1] = this.sdk.Author;
+                args[2] = this.sdk.PluginName;
+                args[3] = this.sdk.PluginKey;
+                return startupPath + string.Format(pattern, args);
+            }
+        }
+
+        public void ReadData()
+        {
+            Objects = (Dictionary<string, object>)db.Read(Path, "YOUR_DATA_KEY");
+        }
+
+        public bool SavaData()
+        {
+            return db.Save(Path, "YOUR_DATA_KEY", Objects);
+        }
+
+        public object GetObject(string Name)
+        {
+            ReadData();
+            if (Objects == null)
+            {
+                Objects = new Dictionary<string, object>();
+                return null;
+            }
+            if (Objects.ContainsKey(Name))
+            {
+                return Objects[Name];
+            }
+            return null;
+        }
+
+        public void AddObject(string Name, object Obj)
+        {
+            ReadData();
+            if (Objects == null)
+            {
+                Objects = new Dictionary<string, object>();
+                SavaData();
+            }
+            Objects[Name] = Obj;
+            SavaData();
+        }
+    }
+}
