@@ -279,6 +279,7 @@ public class PlugClass
         this._tag=tag;
         this._plugKey=plugkey;
         this.FileData = FileData;
+        this.SdkVersion = SDKVersion;
         this._plugExternalName = plugexternalname;
     }
 }
