@@ -170,8 +170,7 @@ public class PlugClass
         {
             
             if (_plugKey.Length < 3) {
-                Exception e = new Exception("密钥长度不足3位。插件启动失败！");
-                throw e;
+                throw new Exception("密钥长度不足3位。插件启动失败！");
             }
             return _plugKey;
         }
@@ -179,8 +178,7 @@ public class PlugClass
         {
             if (value.Length < 3)
             {
-                Exception e = new Exception("密钥长度不足3位。");
-                throw e;
+                throw new Exception("密钥长度不足3位。");
             }
             _plugKey = value;
         }
@@ -192,8 +190,7 @@ public class PlugClass
         {
             if (value.Length < 3)
             {
-                Exception e = new Exception("外部通信名称长度不能小于三位！");
-                throw e;
+                throw new Exception("外部通信名称长度不能小于三位！");
             }
             _plugExternalName = value;
         }

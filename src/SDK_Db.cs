@@ -21,14 +21,8 @@ namespace QQRobot.SDK
         {
             get
             {
-                string startupPath = Application.StartupPath;
-                string pattern = "\\QQ\\{0}\\Plugins\\Config\\{1}.{2}.{3}.Config";
-                object[] args = new object[4];
-                args[0] = this.sdk[QQRobotValue.QQNumber];
-                args[1] = this.sdk.Author;
-                args[2] = this.sdk.PluginName;
-                args[3] = this.sdk.PluginKey;
-                return startupPath + string.Format(pattern, args);
+                return Application.StartupPath + string.Format("\\QQ\\{0}\\Plugins\\Config\\{1}.{2}.{3}.Config",
+                    this.sdk[QQRobotValue.QQNumber], this.sdk.Author, this.sdk.PluginName, this.sdk.PluginKey);
             }
         }
 

@@ -12,8 +12,7 @@ namespace QQRobot.SDK
             public bool Save(string filePath, string key,object obj)
             {
 
-                bool IsSuccess = Z_Db.WriteFile(filePath, ClasstoByte(obj, key));
-                return IsSuccess;
+                return Z_Db.WriteFile(filePath, ClasstoByte(obj, key));
             }
 
 
@@ -56,10 +55,9 @@ namespace QQRobot.SDK
             }
             public object Read(string filePath, string key)
             {
-                object classe = (Object)BytetoClass(ReadFile(filePath), key);
                 try
                 {
-                    return classe;
+                    return BytetoClass(ReadFile(filePath), key);
                 }
                 catch
                 {
